@@ -2,7 +2,6 @@ using Microsoft.Win32;
 
 using System;
 using System.Runtime.Remoting.Lifetime;
-using System.Security.Principal;
 using System.Collections.Generic;
 
 namespace Lorvolin.Bus.Asx.Logic.RegistryRemoteObject
